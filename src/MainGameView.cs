@@ -535,7 +535,7 @@ public class MainGameView : MonoBehaviour
         int trapInd = 0;
         // Missions below 5 always use entry 1 of m_TrapInfo. Later ones pick a random entry, and
         // its index is handed to the group.
-        if (Util.Singleton<GameManager>.Instance.m_missionInd < 5)
+        if (Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd < 5)
         {
             trapStr = AppConst.m_TrapInfo[1].m_ptname;
             trapInd = 1;
