@@ -164,12 +164,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// go itself changed; below it, objects that are inactive themselves stay as they were.
+        /// </summary>
         static void propagate(GameObject go, bool now)
         {
-            if (!go.activeSelf)
-            {
-                return;
-            }
             foreach (Component comp in go.m_components.ToArray())
             {
                 if (comp is MonoBehaviour mb && !mb.m_destroyed)
@@ -186,7 +185,10 @@ namespace UnityEngine
             }
             foreach (Transform child in go.transform.m_children.ToArray())
             {
-                propagate(child.gameObject, now);
+                if (child.gameObject.activeSelf)
+                {
+                    propagate(child.gameObject, now);
+                }
             }
         }
 
@@ -265,7 +267,7 @@ namespace UnityEngine
             root.name = original.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map)
             {
-                if (pair.Key is Component from)
+                if (pair.Key is Component from && !(from is Transform))
                 {
                     copyFields(from, (Component)pair.Value, map);
                 }
