@@ -14,13 +14,14 @@ public class ContactHost : MonoBehaviour
 
     void Update()
     {
-        TrapView[] traps = m_trapBg.GetComponentsInChildren<TrapView>();
+        TrapView[] traps = null;
         foreach (TrapViewfw sensor in m_trapBg.GetComponentsInChildren<TrapViewfw>())
         {
             if (!m_seen.Add(sensor))
             {
                 continue;
             }
+            traps = traps ?? m_trapBg.GetComponentsInChildren<TrapView>();
             foreach (TrapView other in traps)
             {
                 if (other != sensor.m_TrapView && Vector3.Distance(other.transform.position, sensor.m_TrapView.transform.position) <= BlockSize * 1.1f)
