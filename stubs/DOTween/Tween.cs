@@ -163,7 +163,7 @@ namespace DG.Tweening
         {
             DOTween.s_tweens.Remove(tween);
             m_entries.Add(new Entry { m_at = atPosition, m_tween = tween });
-            m_end = Math.Max(m_end, atPosition + tween.duration * Math.Max(1, tween.m_loops));
+            m_end = Math.Max(m_end, atPosition + tween.duration);
             return this;
         }
 

@@ -115,8 +115,6 @@ namespace UnityEngine
         }
 
         public Collider collider { get; private set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine (not Unity's code): objects, the scene tree and its lifecycle.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -265,7 +264,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_parent; }
-            set { SetParent(value); }
         }
 
         public int childCount { get { return m_children.Count; } }
