@@ -17,11 +17,39 @@ public class GameScene
     // Hidden at first, as the scene file holds them.
     static readonly Type[] HiddenViews = { typeof(MainGameView), typeof(ShopView), typeof(WinView), typeof(FailView), typeof(LoadingView), typeof(SysView) };
     public const string DialogPath = "Prefab/RewardDialog";
+    // The buttons the game shows, hides or switches off, each wired to its handler as the scene
+    // wires it.
+    static readonly Dictionary<string, string> Buttons = new Dictionary<string, string>
+    {
+        { "MainMenuView.clickSoundBtn", "m_soundBtn" }, { "MainMenuView.clickSharkBtn", "m_sharkBtn" },
+        { "ShopView.buyInd 5", "m_adBtn1" }, { "ShopView.buyInd 6", "m_adBtn2" },
+        { "MainGameView.clickConTool", "m_btnTool1" }, { "MainGameView.clickColorTool", "m_btnTool2" },
+        { "WinView.clickReward", "m_rw1Btn" }, { "WinView.clickNext", "m_rw2Btn" },
+    };
+    // Parts the scene keeps inside the object the game shows and hides: the first holds the rest.
+    static readonly string[][] Nested =
+    {
+        new[] { "m_btnTool1", "m_adLogo1", "m_toolNumbg1" }, new[] { "m_toolNumbg1", "m_toolNumtxt1" },
+        new[] { "m_btnTool2", "m_adLogo2", "m_toolNumbg2" }, new[] { "m_toolNumbg2", "m_toolNumtxt2" },
+        new[] { "m_animabg1", "m_animaNum1" }, new[] { "m_animabg2", "m_animaNum2" }, new[] { "m_animabg3", "m_animaNum3" },
+        new[] { "m_animabg4", "m_animaNum4" }, new[] { "m_animabg5", "m_animaNum5" },
+        new[] { "m_lastLvImg", "m_lastLvTxt" }, new[] { "m_rEndImg", "m_rEndTImeTxt" }, new[] { "m_timeBg", "m_timeSp" },
+    };
+    // The popups and the pause panel cover the game from touches.
+    static readonly string[] Covers = { "WinView", "FailView", "SysView" };
 
     public Dictionary<string, MonoBehaviour> m_views = new Dictionary<string, MonoBehaviour>();
     public MainGameView m_game;
     private Transform m_canvas;
     private Transform m_prefabs;
+
+    static GameScene()
+    {
+        for (int i = 0; i < 7; i++)
+        {
+            Buttons["ShopView.selectInd " + i] = "m_slting" + (i + 1);
+        }
+    }
 
     public GameScene()
     {
@@ -39,6 +67,13 @@ public class GameScene
         foreach (MonoBehaviour view in m_views.Values)
         {
             fillFields(view);
+        }
+        foreach (string[] group in Nested)
+        {
+            foreach (string name in group.Skip(1))
+            {
+                part(m_game, name).SetParent(part(m_game, group[0]));
+            }
         }
         m_game.m_sizePos1.localPosition = new Vector3(-Screen.width / 2, Screen.height / 2, 0);
         m_game.m_sizePos2.localPosition = new Vector3(Screen.width / 2, -Screen.height / 2, 0);
@@ -100,6 +135,11 @@ public class GameScene
             Transform tr = child(view.transform, field.Name);
             field.SetValue(view, type == typeof(GameObject) ? tr.gameObject : type == typeof(Transform) ? tr : (object)tr.gameObject.AddComponent(type));
         }
+    }
+
+    static Transform part(MonoBehaviour view, string field)
+    {
+        return ((Component)view.GetType().GetField(field).GetValue(view)).transform;
     }
 
     void buildPrefabs()
@@ -181,11 +221,11 @@ public class GameScene
             case "click":
                 return click(parts[1], parts.Length > 2 ? parts[2] : null);
             case "open":
-                if (!m_views.ContainsKey(parts[1]))
+                if (parts[1] != "SysView")
                 {
-                    return "no view " + parts[1];
+                    return "refused: no button opens " + parts[1];
                 }
-                m_views[parts[1]].gameObject.SetActive(true);
+                m_views["SysView"].gameObject.SetActive(true);
                 return "";
             case "tap":
                 return touch(num(parts[1]), num(parts[2]), 0);
@@ -230,6 +270,18 @@ public class GameScene
         {
             return "no button " + target;
         }
+        if (Buttons.TryGetValue(target + " " + arg, out string field) || Buttons.TryGetValue(target, out field))
+        {
+            Component button = part(view, field);
+            if (!button.gameObject.activeInHierarchy)
+            {
+                return "refused: " + field + " is hidden";
+            }
+            if (button.GetComponent<Button>() is Button b && !b.interactable)
+            {
+                return "refused: " + field + " is off";
+            }
+        }
         ParameterInfo[] pars = method.GetParameters();
         object[] args = pars.Select(p => p.ParameterType == typeof(int) ? (object)int.Parse(arg) : p.ParameterType == typeof(string) ? arg : p.DefaultValue).ToArray();
         method.Invoke(view, args);
@@ -244,6 +296,11 @@ public class GameScene
         if (!m_game.gameObject.activeInHierarchy)
         {
             return "refused: MainGameView is not on screen";
+        }
+        string cover = Covers.FirstOrDefault(name => m_views[name].gameObject.activeInHierarchy);
+        if (cover != null)
+        {
+            return "refused: " + cover + " covers the game";
         }
         Input.mousePosition = new Vector3(x, y, 0);
         m_game.onTouchEnter();
@@ -296,8 +353,8 @@ public class GameScene
     }
 
     /// <summary>
-    /// What the screen shows: views, texts, images, buttons, the slider, the loaded ball and the
-    /// opened blocks per colour.
+    /// What the screen shows: views, texts, images, buttons, the slider, the other visible parts,
+    /// the loaded ball and the opened blocks per colour.
     /// </summary>
     public string Show()
     {
@@ -321,6 +378,11 @@ public class GameScene
             else if (comp is Slider slider)
             {
                 sb.AppendLine(path + ": slider " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
+            }
+            else if (comp is Transform tr && tr != m_canvas && tr.parent != m_canvas && 
+                tr.GetComponent<Text>() == null && tr.GetComponent<Image>() == null && tr.GetComponent<Button>() == null && tr.GetComponent<Slider>() == null)
+            {
+                sb.AppendLine(path + ": shown");
             }
         }
         BallView ball = m_game.m_ballBg.GetComponentInChildren<BallView>();

@@ -90,7 +90,8 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Drops opened blocks into the plant until every goal is met, then waits for the popup.
+    /// Drops opened blocks into the plant until every goal is met, then waits for the popup and
+    /// its buttons.
     /// </summary>
     protected void WinLevel()
     {
@@ -102,6 +103,6 @@ public abstract class GameTest : IDisposable
             }
             Run("wait 0.6");
         }
-        Run("wait 2.1");
+        Run("wait 3.1");
     }
 }

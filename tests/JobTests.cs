@@ -71,6 +71,8 @@ public class JobTests : GameTest
         Assert.Equal(1, User.m_skinInd);
         Assert.Equal("skybox/1/Space_Nebula_Green", RenderSettings.skybox.name);
         Assert.True(shop.m_useing2.gameObject.activeSelf && shop.m_slting1.gameObject.activeSelf);
+        Assert.Equal("refused: m_slting6 is hidden", Run("click ShopView.selectInd 5"));
+        Assert.Equal(1, User.m_skinInd);
         Run("key Escape");
         Assert.False(shop.gameObject.activeSelf);
     }

@@ -110,10 +110,13 @@ public class RuleTests : GameTest
     public void WinInterstitial_ShowsOnTwoNextClicksOfThree()
     {
         StartLevel();
+        WinView win = View<WinView>();
         int[] expected = { 0, 1, 2, 2 };
         foreach (int ads in expected)
         {
-            Run("open WinView", "click WinView.clickNext", "wait 1.5");
+            win.gameObject.SetActive(true);
+            win.showEf();
+            Run("wait 1.1", "click WinView.clickNext", "wait 1.5");
             Assert.Equal(ads, Count("showIntAd(4)"));
         }
     }
@@ -141,5 +144,33 @@ public class RuleTests : GameTest
         Assert.False(Loaded().m_isBump);
         Android.onRwComplete("");
         Assert.True(Loaded().m_isBump);
+    }
+
+    [Fact]
+    public void Screen_RefusesHiddenOrOffButtonsAndTouchesUnderAPopupAndShowsOnlyWhatIsVisible()
+    {
+        Assert.Equal("refused: m_soundBtn is hidden", Run("click MainMenuView.clickSoundBtn"));
+        Assert.Equal("refused: no button opens ShopView", Run("open ShopView"));
+        Run("click MainMenuView.clickShopView");
+        string shop = Run("show");
+        Assert.Contains("ShopView/m_useing1: shown", shop);
+        Assert.Contains("ShopView/m_adBtn1: shown", shop);
+        Assert.DoesNotContain("m_slting", shop);
+        Run("click ShopView.clickBack");
+        StartLevel();
+        Run("click MainGameView.clickColorTool");
+        Assert.Equal("refused: m_btnTool2 is off", Run("click MainGameView.clickColorTool"));
+        Assert.DoesNotContain("showRwAd", Printed);
+        string game = Run("show");
+        Assert.DoesNotContain("m_toolNumtxt2", game);
+        Assert.DoesNotContain("m_lastLvTxt", game);
+        Game.endGameView(true);
+        Run("wait 2.1");
+        Assert.Equal("refused: m_rw2Btn is off", Run("click WinView.clickNext"));
+        Assert.Equal("refused: WinView covers the game", Run("tap 360 640"));
+        Assert.Equal("refused: m_btnTool1 is hidden", Run("click MainGameView.clickConTool"));
+        Assert.DoesNotContain("m_toolNumtxt1", Run("show"));
+        Run("wait 1", "click WinView.clickNext");
+        Assert.False(View<WinView>().gameObject.activeSelf);
     }
 }
