@@ -379,7 +379,7 @@ public class GameScene
             {
                 sb.AppendLine(path + ": slider " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
             }
-            else if (comp is Transform tr && tr != m_canvas && tr.parent != m_canvas && 
+            else if (comp is Transform tr && tr != m_canvas && tr.parent != m_canvas &&
                 tr.GetComponent<Text>() == null && tr.GetComponent<Image>() == null && tr.GetComponent<Button>() == null && tr.GetComponent<Slider>() == null)
             {
                 sb.AppendLine(path + ": shown");
