@@ -236,7 +236,7 @@ public class MainGameView : MonoBehaviour
 
         if (m_cameraEff2 != null)
         {
-            m_cameraEff2.Pause();
+            m_cameraEff2.Kill();
             m_cameraEff2 = null;
         }
 
@@ -463,7 +463,7 @@ public class MainGameView : MonoBehaviour
                 sq.Insert(0f, m_Camera.transform.DOLocalMoveY(m_Camera.transform.localPosition.y + 5, 0.8f, false));
                 sq.Insert(0f, m_Camera.transform.DOLocalMoveZ(m_Camera.transform.localPosition.z - 20, 0.8f, false));
                 sq.Insert(0f, m_Camera.transform.DOLocalRotate(Vector3.zero, 0.8f));
-                // Both camera sequences are kept so initGameView can pause them. s2 loops forever
+                // Both camera sequences are kept so initGameView can stop them. s2 loops forever
                 // at one turn per 20 seconds until then.
                 m_cameraEff1 = sq;
 
@@ -971,8 +971,8 @@ public class MainGameView : MonoBehaviour
             return;
         }
         // addBall decrements m_ballNum after showing it, so the count can reach 0 while a loaded
-        // ball still waits. Only a negative count blocks the shot.
-        if (Util.Singleton<GameManager>.Instance.m_ballNum < 0)
+        // ball still waits. The shot is blocked once m_ballBg holds no loaded ball.
+        if (Util.Singleton<GameManager>.Instance.m_ballNum < 0 || m_ballBg.childCount == 0)
         {
             return;
         }

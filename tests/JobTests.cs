@@ -254,7 +254,10 @@ public class JobTests : GameTest
         {
             Run("tap 360 640");
         }
-        Run("wait 2.9");
+        // A tap with no ball loaded fires nothing and leaves the 3-second timer running.
+        Run("wait 2", "tap 360 640", "wait 0.9");
+        Assert.Equal(29, Count("play Audio/shoot"));
+        Assert.True(Game.m_timeSp.fillAmount > 0.9f);
         Assert.False(View<FailView>().gameObject.activeSelf);
         Run("wait 0.2");
         Assert.True(View<FailView>().gameObject.activeSelf);

@@ -47,6 +47,11 @@ namespace DG.Tweening
             m_paused = true;
         }
 
+        public void Kill()
+        {
+            DOTween.s_tweens.Remove(this);
+        }
+
         /// <summary>
         /// Advances by dt; false once the tween is complete.
         /// </summary>
