@@ -36,10 +36,10 @@ public class TrapView : MonoBehaviour
 
     private void setColor()
     {
-        int a = Singleton<GameManager>.Instance.getColorInd();
+        int colorInd = Singleton<GameManager>.Instance.getColorInd();
         // Material names are 1-based, so colour 0 loads "marterial/1".
-        this.gameObject.GetComponent<MeshRenderer>().material = ResourcesLoad.Load<Material>("marterial/" + (a + 1));
-        m_colorInd = a;
+        this.gameObject.GetComponent<MeshRenderer>().material = ResourcesLoad.Load<Material>("marterial/" + (colorInd + 1));
+        m_colorInd = colorInd;
     }
     /// <summary>
     /// The black tint marks a block as not yet open. setTp turns it back to white.
@@ -56,29 +56,28 @@ public class TrapView : MonoBehaviour
     /// </summary>
     public void setTp(bool isBt)
     {
-        int a = m_colorInd;
-        m_trapColor.gameObject.tag = "trap";
+        m_trapColor.tag = "trap";
         this.gameObject.GetComponent<MeshRenderer>().material.color = Color.white;
         m_isInit = true;
-        if (a == 0)
+        if (m_colorInd == 0)
         {
-            m_trapColor.gameObject.layer = 16;
+            m_trapColor.layer = 16;
         }
-        else if (a == 1)
+        else if (m_colorInd == 1)
         {
-            m_trapColor.gameObject.layer = 17;
+            m_trapColor.layer = 17;
         }
-        else if (a == 2)
+        else if (m_colorInd == 2)
         {
-            m_trapColor.gameObject.layer = 18;
+            m_trapColor.layer = 18;
         }
-        else if (a == 3)
+        else if (m_colorInd == 3)
         {
-            m_trapColor.gameObject.layer = 19;
+            m_trapColor.layer = 19;
         }
-        else if (a == 4)
+        else if (m_colorInd == 4)
         {
-            m_trapColor.gameObject.layer = 20;
+            m_trapColor.layer = 20;
         }
         this.gameObject.layer = 22;
         if (!isBt)
@@ -147,28 +146,28 @@ public class TrapView : MonoBehaviour
                 return;
             }
         }
-        GameObject trap = Instantiate(ResourcesLoad.Load<GameObject>(path));
-        trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
-        trap.transform.localPosition = this.transform.localPosition;
-        trap.transform.localScale = new Vector3(1, 1, 1);
-        ParticleSystem[] m_prts = trap.GetComponentsInChildren<ParticleSystem>();
-        foreach (ParticleSystem prt in m_prts)
+        GameObject eff = Instantiate(ResourcesLoad.Load<GameObject>(path));
+        eff.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
+        eff.transform.localPosition = this.transform.localPosition;
+        eff.transform.localScale = Vector3.one;
+        ParticleSystem[] particles = eff.GetComponentsInChildren<ParticleSystem>();
+        foreach (ParticleSystem prt in particles)
         {
-            var maim = prt.main;
+            var main = prt.main;
             // m_STrapColors needs one entry per colour index.
-            maim.startColor = AppConst.m_STrapColors[ind];
+            main.startColor = AppConst.m_STrapColors[ind];
         }
         float xR = Random.value * 360;
         float yR = Random.value * 360;
         float zR = Random.value * 360;
-        trap.transform.localRotation = Quaternion.Euler(new Vector3(xR, yR, zR));
+        eff.transform.localRotation = Quaternion.Euler(new Vector3(xR, yR, zR));
         var sq = DOTween.Sequence();
         // The effect object is removed 2 seconds after it spawns.
         sq.AppendInterval(2f);
         sq.AppendCallback(() =>
         {
-            trap.transform.SetParent(null);
-            Destroy(trap);
+            eff.transform.SetParent(null);
+            Destroy(eff);
         });
         for (int i = 0; i < m_list.Count; i++)
         {
