@@ -37,20 +37,17 @@ public class TrapGroupView : MonoBehaviour
         int floorCount = Singleton<GameManager>.Instance.getFloorNums(
             Singleton<GameManager>.Instance.m_UserInfo.m_missInd);
         //增加楼层
-        string trapName = "trapGroupB";
-        // These defaults are always overwritten from AppConst.m_TrapInfo, so m_trapInd must be a
-        // valid index into it.
-        int trapNum = 16;
-        int t_trapInd = m_trapInd;
-        int t_trapType = AppConst.m_TrapInfo[t_trapInd].m_rotatp;
-        trapName = AppConst.m_TrapInfo[t_trapInd].m_name;
-        trapNum = AppConst.m_TrapInfo[t_trapInd].m_num;
+        // The floor prefab, blocks per floor and turn type come from AppConst.m_TrapInfo, so
+        // m_trapInd must be a valid index into it.
+        int trapType = AppConst.m_TrapInfo[m_trapInd].m_rotatp;
+        string trapName = AppConst.m_TrapInfo[m_trapInd].m_name;
+        int trapNum = AppConst.m_TrapInfo[m_trapInd].m_num;
         for (int i = 0; i < floorCount; i++)
         {
             GameObject trap = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + trapName));
             trap.transform.SetParent(m_trapBg);
             trap.transform.localPosition = new Vector3(0, 3.6f * i, 0);
-            trap.transform.localScale = new Vector3(1, 1, 1);
+            trap.transform.localScale = Vector3.one;
             this.m_floors.Add(trap.GetComponent<TrapfloorView>());
             trap.GetComponent<TrapfloorView>().m_floorInd = i;
             trap.GetComponent<TrapfloorView>().m_TrapGroupView = this;
@@ -58,14 +55,14 @@ public class TrapGroupView : MonoBehaviour
             // Type 1 turns odd floors 12°, and type 3 turns odd floors 8°. Any other type turns
             // floor i by 5*i degrees, so floor 3 gets 15°. Multiples of 72 are skipped because
             // 5*72 = 360 is a full turn.
-            if (t_trapType == 1)
+            if (trapType == 1)
             {
                 if (i % 2 != 0)
                 {
                     trap.transform.localRotation = Quaternion.Euler(0, 12, 0);
                 }
             }
-            else if (t_trapType == 3)
+            else if (trapType == 3)
             {
                 if (i % 2 != 0)
                 {
@@ -84,17 +81,17 @@ public class TrapGroupView : MonoBehaviour
         //初始化
         TrapView[] traps = this.gameObject.GetComponentsInChildren<TrapView>();
         // Holds one count per colour index, so getColor must return 0..4.
-        int[] t_colorNum = new int[5];
+        int[] colorNums = new int[5];
         for (int i = 0; i < traps.Length; i++)
         {
             traps[i].init();
             traps[i].m_TrapGroupView = this;
-            traps[i].m_trapColor.gameObject.GetComponent<MeshCollider>().enabled = true;
-            traps[i].m_trapColor.gameObject.GetComponent<MeshCollider>().convex = true;
-            t_colorNum[traps[i].getColor()]++;
+            traps[i].m_trapColor.GetComponent<MeshCollider>().enabled = true;
+            traps[i].m_trapColor.GetComponent<MeshCollider>().convex = true;
+            colorNums[traps[i].getColor()]++;
         }
         // The total passed on is floors times trapNum, not traps.Length.
-        MainMenuView.m_this.m_MainGameView.setFloors(m_lists.Count, m_lists.Count * trapNum, t_colorNum);
+        MainMenuView.m_this.m_MainGameView.setFloors(m_lists.Count, m_lists.Count * trapNum, colorNums);
         // Starts one past the top floor, and changeColor counts it down.
         this.m_ind = m_lists.Count;
     }
@@ -110,7 +107,7 @@ public class TrapGroupView : MonoBehaviour
             TrapView[] traps = m_lists[i].GetComponentsInChildren<TrapView>();
             foreach (TrapView trap in traps)
             {
-                trap.gameObject.GetComponent<TrapView>().initColor();
+                trap.initColor();
             }
         }
     }
@@ -133,16 +130,16 @@ public class TrapGroupView : MonoBehaviour
         for (int i = 0; i < traps.Length; i++)
         {
             traps[i].m_TrapGroupView = this;
-            traps[i].m_trapColor.gameObject.SetActive(true);
-            traps[i].m_trapColor.gameObject.GetComponent<MeshCollider>().enabled = true;
-            traps[i].m_trapColor.gameObject.GetComponent<MeshCollider>().convex = true;
+            traps[i].m_trapColor.SetActive(true);
+            traps[i].m_trapColor.GetComponent<MeshCollider>().enabled = true;
+            traps[i].m_trapColor.GetComponent<MeshCollider>().convex = true;
             if (m_ind == 0)
             {
-                traps[i].gameObject.GetComponent<TrapView>().setTp(true);
+                traps[i].setTp(true);
             }
             else
             {
-                traps[i].gameObject.GetComponent<TrapView>().setTp(false);
+                traps[i].setTp(false);
                 traps[i].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
                 traps[i].GetComponent<Rigidbody>().useGravity = true;
                 traps[i].GetComponent<Rigidbody>().isKinematic = false;
