@@ -28,7 +28,7 @@ public class WinView : MonoBehaviour
         m_rw2Btn.interactable = false;
         WinDoScale();
         AudioManager.PlayEffectAudio("win", false, false);
-        int t_missInd = Singleton<GameManager>.Instance.m_UserInfo.m_missInd;
+        int missInd = Singleton<GameManager>.Instance.m_UserInfo.m_missInd;
         m_txt.text = "Highest Score: " + Singleton<GameManager>.Instance.m_UserInfo.m_hightSrc;
         Invoke("showBtn", 1f);
         // Chooses the reward item. The icon is set here, and the item is granted in clickReward.
@@ -43,7 +43,7 @@ public class WinView : MonoBehaviour
         }
         // Skins unlock at levels 10, 20 and 40. Only level 10 also equips the skin and shows the
         // unlock view.
-        if (t_missInd == 10)
+        if (missInd == 10)
         {
             Singleton<GameManager>.Instance.m_UserInfo.m_skinInd = 1;
             Singleton<GameManager>.Instance.m_UserInfo.m_skinInfos[1] = 1;
@@ -51,12 +51,12 @@ public class WinView : MonoBehaviour
             MainMenuView.m_this.unlockView(1);
             return;
         }
-        else if (t_missInd == 20)
+        else if (missInd == 20)
         {
             Singleton<GameManager>.Instance.m_UserInfo.m_skinInfos[2] = 1;
             return;
         }
-        else if (t_missInd == 40)
+        else if (missInd == 40)
         {
             Singleton<GameManager>.Instance.m_UserInfo.m_skinInfos[3] = 1;
             return;
@@ -71,10 +71,8 @@ public class WinView : MonoBehaviour
 
     public void WinDoScale()
     {
-        Vector3 t_v3 = new Vector3(1f, 1f, 1f);
-        float dura = 0.3f;
         m_obj.localScale = new Vector3(0.01f,0.01f,0.01f);
-        m_obj.DOScale(t_v3, dura).SetEase(Ease.OutBack);
+        m_obj.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
     }
 
 
@@ -85,11 +83,11 @@ public class WinView : MonoBehaviour
         if ((m_adInd % 3 == 2) || (m_adInd % 3 == 1))
         {
             ControlsBase<AndroidControl>.Instance.CallAndroidUseToolsFunc("UseTools", "胜利插屏");
-            ControlsBase<AdControl>.Instance.ShowIntAd("4", new AndroidControl.Callback(() =>
+            ControlsBase<AdControl>.Instance.ShowIntAd("4", () =>
             {
-            }), new AndroidControl.Callback(() =>
+            }, () =>
             {
-            }));
+            });
         }
         m_adInd++;
     }
@@ -108,7 +106,7 @@ public class WinView : MonoBehaviour
     public void clickNext()
     {
         showAd();
-        transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         Invoke("showEnd", 0.1f);
     }
 
@@ -116,16 +114,16 @@ public class WinView : MonoBehaviour
     {
         // The item and the move on happen only in the success callback. The other two callbacks
         // leave the popup open.
-        ControlsBase<AdControl>.Instance.ShowRwAd("1", new AndroidControl.Callback(() =>
+        ControlsBase<AdControl>.Instance.ShowRwAd("1", () =>
         {
             ControlsBase<AndroidControl>.Instance.CallAndroidUseToolsFunc("UseTools", "胜利奖励");
             Singleton<GameManager>.Instance.AddTools(m_ind, 1);
-            transform.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             Invoke("showEnd", 0.1f);
-        }), new AndroidControl.Callback(() =>
+        }, () =>
         {
-        }), new AndroidControl.Callback(() =>
+        }, () =>
         {
-        }));
+        });
     }
 }
