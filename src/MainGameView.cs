@@ -241,7 +241,7 @@ public class MainGameView : MonoBehaviour
         }
 
 
-        m_cameraBg.transform.DOPause();
+        m_cameraBg.DOPause();
         m_Camera.transform.localEulerAngles = new Vector3(5, 0, 0);
         m_SliderTxt.text = "0%";
         m_isAddTxt = false;
@@ -272,31 +272,31 @@ public class MainGameView : MonoBehaviour
             {
                 if (i == 0)
                 {
-                    m_animabg1.transform.localPosition = new Vector3(startInd + adds * 130, -120, 0);
+                    m_animabg1.localPosition = new Vector3(startInd + adds * 130, -120, 0);
                     m_animabg1.gameObject.SetActive(true);
                     m_animaNum1.text = "0/" + m_aniNumMax[i];
                 }
                 else if (i == 1)
                 {
-                    m_animabg2.transform.localPosition = new Vector3(startInd + adds * 130, -120, 0);
+                    m_animabg2.localPosition = new Vector3(startInd + adds * 130, -120, 0);
                     m_animabg2.gameObject.SetActive(true);
                     m_animaNum2.text = "0/" + m_aniNumMax[i];
                 }
                 else if (i == 2)
                 {
-                    m_animabg3.transform.localPosition = new Vector3(startInd + adds * 130, -120, 0);
+                    m_animabg3.localPosition = new Vector3(startInd + adds * 130, -120, 0);
                     m_animabg3.gameObject.SetActive(true);
                     m_animaNum3.text = "0/" + m_aniNumMax[i];
                 }
                 else if (i == 3)
                 {
-                    m_animabg4.transform.localPosition = new Vector3(startInd + adds * 130, -120, 0);
+                    m_animabg4.localPosition = new Vector3(startInd + adds * 130, -120, 0);
                     m_animabg4.gameObject.SetActive(true);
                     m_animaNum4.text = "0/" + m_aniNumMax[i];
                 }
                 else if (i == 4)
                 {
-                    m_animabg5.transform.localPosition = new Vector3(startInd + adds * 130, -120, 0);
+                    m_animabg5.localPosition = new Vector3(startInd + adds * 130, -120, 0);
                     m_animabg5.gameObject.SetActive(true);
                     m_animaNum5.text = "0/" + m_aniNumMax[i];
                 }
@@ -333,7 +333,7 @@ public class MainGameView : MonoBehaviour
         this.m_nextLvTxt.text = (nowLv + 1) + "";
 
         //初始化场景
-        transform.gameObject.SetActive(true);
+        gameObject.SetActive(true);
         addBall();
 
         m_Camera.transform.localPosition = new Vector3(0, 7, -10);
@@ -354,11 +354,11 @@ public class MainGameView : MonoBehaviour
         setBtnTp();
         if (AppConst.m_isTest)
         {
-            m_moveY = (21f);
+            m_moveY = 21f;
 
             Sequence sequence = DOTween.Sequence();
             sequence.Insert(0f, m_Camera.transform.DOLocalMoveY(21f, 1f, false).SetEase(Ease.InSine));
-            sequence.Insert(0f, m_cameraBg.transform.DOLocalRotate(new Vector3(0, 360f, 0), 1f, RotateMode.LocalAxisAdd).SetEase(Ease.InSine));
+            sequence.Insert(0f, m_cameraBg.DOLocalRotate(new Vector3(0, 360f, 0), 1f, RotateMode.LocalAxisAdd).SetEase(Ease.InSine));
             sequence.InsertCallback(0.1f, () =>
             {
                 IsAdCatch();
@@ -368,11 +368,11 @@ public class MainGameView : MonoBehaviour
         }
         else
         {
-            m_moveY = (floorNums * (42f / 12f) + 7);
+            m_moveY = floorNums * (42f / 12f) + 7;
 
             Sequence sequence = DOTween.Sequence();
             sequence.Insert(0f, m_Camera.transform.DOLocalMoveY(floorNums * (42f / 12f) + 7, needTimes).SetEase(Ease.InSine));
-            sequence.Insert(0f, m_cameraBg.transform.DOLocalRotate(new Vector3(0, 360f * needTimes, 0), needTimes, RotateMode.LocalAxisAdd).SetEase(Ease.InSine));
+            sequence.Insert(0f, m_cameraBg.DOLocalRotate(new Vector3(0, 360f * needTimes, 0), needTimes, RotateMode.LocalAxisAdd).SetEase(Ease.InSine));
 
             // Input stays locked (m_isStartGame false) until 0.1 s after the intro tweens end, so
             // drags and taps during the fly-down are ignored.
@@ -443,7 +443,7 @@ public class MainGameView : MonoBehaviour
                     return;
                 }
                 m_isEnd = true;
-                m_ballNow.gameObject.SetActive(false);
+                m_ballNow.SetActive(false);
                 m_ballNumTxt.gameObject.SetActive(false);
                 AudioManager.PlayEffectAudio("win");
                 // The level index moves forward at the moment of winning, before the win view
@@ -468,7 +468,7 @@ public class MainGameView : MonoBehaviour
                 m_cameraEff1 = sq;
 
                 Sequence s2 = DOTween.Sequence();
-                s2.Append(m_cameraBg.transform.DORotate(new Vector3(0, 360, 0), 20, RotateMode.LocalAxisAdd).SetEase(Ease.Linear));
+                s2.Append(m_cameraBg.DORotate(new Vector3(0, 360, 0), 20, RotateMode.LocalAxisAdd).SetEase(Ease.Linear));
                 s2.SetEase(Ease.Linear).SetLoops(-1);
                 m_cameraEff2 = s2;
 
@@ -476,7 +476,7 @@ public class MainGameView : MonoBehaviour
 
                 GameObject eff = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/presentblast"));
                 eff.transform.SetParent(m_trapBg);
-                eff.transform.localPosition = new Vector3(0, 0, 0);
+                eff.transform.localPosition = Vector3.zero;
                 eff.transform.localScale = new Vector3(2, 2, 2);
 
                 // The high score is updated only when it is beaten.
@@ -510,10 +510,10 @@ public class MainGameView : MonoBehaviour
         int num = tran.childCount;
         for (int i = 0; i < num; i++)
         {
-            Transform m_child = tran.GetChild(i);
-            if (m_child.transform != null)
+            Transform child = tran.GetChild(i);
+            if (child != null)
             {
-                Destroy(m_child.gameObject);
+                Destroy(child.gameObject);
             }
         }
     }
@@ -550,7 +550,7 @@ public class MainGameView : MonoBehaviour
         GameObject obj = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + trapStr));
         obj.transform.SetParent(m_trapBg);
         obj.transform.localPosition = new Vector3(0, -10, 0);
-        obj.transform.localScale = new Vector3(1, 1, 1);
+        obj.transform.localScale = Vector3.one;
         obj.GetComponent<TrapGroupView>().m_trapInd = trapInd;
         obj.GetComponent<TrapGroupView>().addTrap();
         // The reference is kept for startGameView, which reads the floor count and calls addEnd on
@@ -576,7 +576,7 @@ public class MainGameView : MonoBehaviour
         int colorInd = Util.Singleton<GameManager>.Instance.getColorInd();
         GameObject ball = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Ball/bullet_01"));
         ball.transform.SetParent(m_ballBg);
-        ball.transform.localPosition = new Vector3(0, 0, 0);
+        ball.transform.localPosition = Vector3.zero;
         ball.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
         ball.GetComponentInChildren<BallView>().setColor(colorInd);
         ball.transform.DOScale(1f, 0.2f).SetEase(Ease.Linear);
@@ -722,9 +722,9 @@ public class MainGameView : MonoBehaviour
         // Progress counts only the first trapNum-30 breaks. For example, trapNum 130 gives
         // m_trapNumMax 100; after 20 breaks m_trapNums is 110, so val = 1 - 80/100 = 0.2, shown as
         // "20%". The bar reads 100% when 30 traps remain.
-        float val = (1.0f - ((m_trapNums - 30) * 1f / (m_trapNumMax * 1f)));
+        float val = 1.0f - (m_trapNums - 30) * 1f / m_trapNumMax;
         m_Slider.DOValue(val, 0.5f);
-        int rds = ((int)(val * 100));
+        int rds = (int)(val * 100);
         m_SliderTxt.text = rds + "%";
 
         // ind indexes the five goal slots directly, so it must be 0 to 4. Counting continues past
@@ -983,8 +983,8 @@ public class MainGameView : MonoBehaviour
         // ±20·zx. zx and zy scale that against a 720×1280 layout.
         float maxJd = m_sizePos2.localPosition.x - m_sizePos1.localPosition.x;
         float maxJdy = m_sizePos1.localPosition.y - m_sizePos2.localPosition.y;
-        float designScreen_x = UnityEngine.Screen.width;
-        float designScreen_y = UnityEngine.Screen.height;
+        float screenWidth = UnityEngine.Screen.width;
+        float screenHeight = UnityEngine.Screen.height;
 
         float zx = maxJd / 720.0f;
         float zy = maxJdy / 1280.0f;
@@ -993,13 +993,13 @@ public class MainGameView : MonoBehaviour
         Vector3 pos = Input.mousePosition;
         // Centre-relative tap position, rescaled from screen pixels into marker-span units so the
         // aim does not depend on device resolution.
-        float posX = (pos.x - designScreen_x / 2.0f) * (maxJd / designScreen_x);
-        float PosY = (pos.y - designScreen_y / 2.0f) * (maxJdy / designScreen_y);
+        float posX = (pos.x - screenWidth / 2.0f) * (maxJd / screenWidth);
+        float posY = (pos.y - screenHeight / 2.0f) * (maxJdy / screenHeight);
 
         float yInd = 0;//上下
         float zInd = 7.5f;//远近
         float xInd = posX / (maxJd / 2.0f) * 20.0f * zx;
-        float yOffset = PosY / (maxJdy / 2.0f) * 30.0f * zy;
+        float yOffset = posY / (maxJdy / 2.0f) * 30.0f * zy;
 
 
 
@@ -1052,7 +1052,7 @@ public class MainGameView : MonoBehaviour
         removeAllChild(m_ballBg);
         removeAllChild(m_ballRunBg);
         m_Camera.transform.localPosition = new Vector3(0, 1, -10);
-        transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         MainMenuView.m_this.initView(false);
         MainMenuView.m_this.m_LoadingView.showView();
     }
@@ -1068,7 +1068,7 @@ public class MainGameView : MonoBehaviour
         removeAllChild(m_ballBg);
         removeAllChild(m_ballRunBg);
         m_Camera.transform.localPosition = new Vector3(0, 1, -10);
-        transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         MainMenuView.m_this.initView(true);
         MainMenuView.m_this.m_LoadingView.showView();
     }
@@ -1076,15 +1076,14 @@ public class MainGameView : MonoBehaviour
     //开始移动
     public void onTouchEnter()
     {
-        Vector3 pos = Input.mousePosition;
-        m_touchSPos = pos;
+        m_touchSPos = Input.mousePosition;
 
 
         m_isMove = false;
         // The angle is captured and the idle tweens are paused here, so a drag starts from where
         // the tower stands and is not overridden by a running rotation.
-        m_rotaVal = m_cameraBg.transform.localRotation.eulerAngles.y;
-        m_cameraBg.transform.DOPause();
+        m_rotaVal = m_cameraBg.localRotation.eulerAngles.y;
+        m_cameraBg.DOPause();
     }
 
     //开始拖拽
@@ -1106,7 +1105,7 @@ public class MainGameView : MonoBehaviour
         // captured at touch start, not added up frame by frame.
         float rotaVal = offsetPos.x / 720 * 360;
 
-        m_cameraBg.transform.localRotation = Quaternion.Euler(0, m_rotaVal + rotaVal, 0);
+        m_cameraBg.localRotation = Quaternion.Euler(0, m_rotaVal + rotaVal, 0);
     }
 
     //点击发射
@@ -1156,10 +1155,10 @@ public class MainGameView : MonoBehaviour
         obj.transform.SetParent(m_missscoreTxtBg);
         // The popup gets a random horizontal offset of -100 to 99 and a height of 0 to 29 above
         // the score label.
-        int hs = (int)(UnityEngine.Random.value * 200) - 100;
-       int sh = (int)(UnityEngine.Random.value * 30);
-        obj.transform.localPosition = new Vector3(hs, sh, 0);
-        obj.transform.localScale = new Vector3(1, 1, 1);
+        int offsetX = (int)(UnityEngine.Random.value * 200) - 100;
+        int offsetY = (int)(UnityEngine.Random.value * 30);
+        obj.transform.localPosition = new Vector3(offsetX, offsetY, 0);
+        obj.transform.localScale = Vector3.one;
         obj.transform.localEulerAngles = Vector3.zero;
         obj.GetComponent<ScoreTxtView>().showView(1);
     }
