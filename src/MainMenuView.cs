@@ -64,7 +64,6 @@ public class MainMenuView : MonoBehaviour {
         gameObject.SetActive(true);
         m_PublicView.gameObject.SetActive(true);
         m_shopBtn.gameObject.SetActive(true);
-        m_PublicView.gameObject.SetActive(true);
         m_MainGameView.gameObject.SetActive(false);
         // initGame runs before OnPause, so the reset state is what gets saved; the high score text
         // below then reads the saved best.

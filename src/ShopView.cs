@@ -131,8 +131,6 @@ public class ShopView : MonoBehaviour {
             }
         }
         if (Util.Singleton<GameManager>.Instance.m_UserInfo.m_skinInfos[2] == 0) {
-            m_text2.gameObject.SetActive(true);
-            m_lockBg3.gameObject.SetActive(true);
             if (Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd < 20) {
                 m_text2.gameObject.SetActive(true);
                 m_text2.text = "(" + Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd + "/20)";
@@ -154,8 +152,6 @@ public class ShopView : MonoBehaviour {
             }
         }
         if (Util.Singleton<GameManager>.Instance.m_UserInfo.m_skinInfos[3] == 0) {
-            m_text3.gameObject.SetActive(true);
-            m_lockBg4.gameObject.SetActive(true);
             if (Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd < 40) {
                 m_text3.gameObject.SetActive(true);
                 m_text3.text = "(" + Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd + "/40)";
@@ -177,8 +173,6 @@ public class ShopView : MonoBehaviour {
             }
         }
         if (Util.Singleton<GameManager>.Instance.m_UserInfo.m_skinInfos[4] == 0) {
-            m_text4.gameObject.SetActive(true);
-            m_lockBg5.gameObject.SetActive(true);
             if (Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd < 60) {
                 m_text4.gameObject.SetActive(true);
                 m_text4.text = "(" + Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd + "/60)";
