@@ -27,7 +27,7 @@ public class ViewBase<T> : MonoBehaviour where T : ViewBase<T>
     {
         if (Instance == null)
         {
-            prefGo = Instantiate(ResourcesLoad.Load(path) as GameObject);
+            prefGo = Instantiate(ResourcesLoad.Load<GameObject>(path));
             prefGo.AddComponent<T>();
         }
         else

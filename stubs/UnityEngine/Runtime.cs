@@ -100,11 +100,6 @@ namespace UnityEngine
             s_assets[path] = asset;
         }
 
-        public static Object Load(string path)
-        {
-            return s_assets.TryGetValue(path, out Object asset) ? asset : null;
-        }
-
         /// <summary>
         /// A prefab the host registered; art (materials, sprites, clips) is a blank placeholder
         /// named by its path, the same object for the same path.
