@@ -91,7 +91,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)m_components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_active; } }
 
         public bool activeInHierarchy
